@@ -5,7 +5,7 @@ using System.Runtime.Serialization.Json;
 
 /// <summary>등록한 보스의 저장 정보입니다.</summary>
 [DataContract]
-public class Boss
+public partial class Boss
 {
     /// <summary>보스 이름</summary>
     [DataMember] public string Name;
