@@ -103,7 +103,7 @@ public class BossTimer : Form
     MemoryStream soundStream;
     Label soundName = new Label();
     readonly SoundPlayer player = new SoundPlayer();
-    bool loadingSettings;
+    bool loadingSettings = true;
     readonly ThemeInput day = new ThemeInput();
     readonly ThemeInput before = new ThemeInput();
     readonly ThemeCheckBox sound = new ThemeCheckBox();
@@ -169,8 +169,8 @@ public class BossTimer : Form
         useDefault.Click += (s, e) => SelectBuiltIn("bell");
         soundName.SetBounds(415, 258, 405, 30); soundName.BackColor = Color.Transparent; soundName.ForeColor = Color.FromArgb(174, 193, 215); soundName.AutoEllipsis = true;
         Controls.Add(soundName);
-        // The loadingSettings check keeps LoadSettings from writing the file back while it
-        // restores the Checked value.
+        // The loadingSettings check keeps the constructor's default and LoadSettings from writing
+        // the file back before and while it restores the Checked value.
         sound.CheckedChanged += (s, e) => { if (!loadingSettings) SaveSettings(); }; AddLabel("몇 분 전 알림 (0 = 정각)", 500, 104);
         // The list offers 0 to 60, while typed input may go up to 1439, the same limit Register
         // checks.
