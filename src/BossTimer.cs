@@ -563,10 +563,9 @@ public class BossTimer : Form
         { MessageBox.Show("시는 0~23, 분은 0~59로 입력하세요."); return; }
         int pickedDay = day.SelectedIndex;
         if (pickedDay < 0) { MessageBox.Show("출현 요일을 목록에서 선택하세요."); return; }
-        // Picker index 1 through 7 becomes bit i % 7, which sets Sunday (index 7) to bit 0.
-        // Schedule.Days reads bit 0 as Monday and Next uses 64 for Sunday, so this mask does not
-        // match those bit meanings. Index 8 gives mask 0 for a one-time entry.
-        int mask = pickedDay == 8 ? 0 : pickedDay == 0 ? 127 : 1 << pickedDay % 7;
+        // Picker index 1 through 7 becomes bit i - 1, so Monday is 1 and Sunday (index 7) is 64,
+        // as Schedule.Days and Next read them. Index 8 gives mask 0 for a one-time entry.
+        int mask = pickedDay == 8 ? 0 : pickedDay == 0 ? 127 : 1 << (pickedDay - 1);
         DateTime now = DateTime.Now;
         DateTime next = mask == 0 ? now.Date.AddHours(spawnHour).AddMinutes(spawnMinute) : Schedule.Next(mask, spawnHour, spawnMinute, now);
         // A one-time time already past today rolls to tomorrow. Otherwise it would be due at once.

@@ -72,4 +72,23 @@ public class FormTests : IDisposable
         Assert.DoesNotContain(Saved(), b => b.Name == gone);
         Quit(form);
     }
+
+    [Fact]
+    public void RegisterForMondaySavesTheMondayBit()
+    {
+        BossTimer form = Open();
+        form.Controls.OfType<TextBox>().Single().Text = "테스트";
+        ThemeInput[] inputs = form.Controls.OfType<ThemeInput>().ToArray();
+        inputs.Single(c => c.Items.Count > 0 && (string)c.Items[0] == "매일").SelectedIndex = 1;
+        inputs.Single(c => c.Items.Count == 24).Text = "10";
+        inputs.Single(c => c.Items.Count == 60).Text = "15";
+        Click(form, "보스 등록");
+        Boss saved = Saved().Single(b => b.Name == "테스트");
+        Assert.Equal(1, saved.Days);
+        Assert.Equal(DayOfWeek.Monday, saved.Spawn.DayOfWeek);
+        Assert.Equal(new TimeSpan(10, 15, 0), saved.Spawn.TimeOfDay);
+        ListViewItem row = List(form).Items.Cast<ListViewItem>().Single(r => r.Text == "테스트");
+        Assert.Equal("월 · 대기", row.SubItems[4].Text);
+        Quit(form);
+    }
 }
