@@ -95,15 +95,11 @@ public static class Schedule
                 b.Spawn = normal;
                 changed = true;
             }
-            DateTime earliest = b.Spawn.AddMinutes(-b.WindowMinutes);
             // Finds the window that contains now, or the next one to start. This uses the same
             // back-off as the anchor above.
             DateTime current = Next(b.Days, b.Hour, b.Minute, now.AddMinutes(-b.WindowMinutes).AddSeconds(-1));
-            // 전날 23시 시작 구간은 다음날 00시까지 이어지므로 다음 출현 예정일보다 먼저 잡습니다.
-            DateTime previous = Next(b.Days, b.Hour, b.Minute, current.AddSeconds(-1)).AddMinutes(-b.WindowMinutes);
-            if (now >= previous && now < previous.AddMinutes(b.WindowMinutes)) current = previous;
             // The alert fires once per window start. WindowStart records which start was already
-            // announced, and Notified blocks a repeat while the flag stays set.
+            // announced, and Notified blocks a repeat until the window ends.
             if (current <= now && now < current.AddMinutes(b.WindowMinutes) && !b.Notified &&
                 b.WindowStart != current)
             {
@@ -111,6 +107,7 @@ public static class Schedule
                 b.Notified = true;
                 b.WindowStart = current;
                 changed = true;
+                late = true;
                 return true;
             }
             // 통상 종료 뒤에 바꿔 켠 경우 한 번만 늦은 알림을 보냅니다.
@@ -119,29 +116,19 @@ public static class Schedule
                 b.WindowStart = b.Spawn;
                 b.NotifyLate = true;
                 changed = true;
+                late = true;
             }
-            // Records the open window if it was not yet announced. Otherwise it records a Spawn
-            // that has passed, or else the upcoming window.
-            DateTime observed = current <= now && now < current.AddMinutes(b.WindowMinutes) && b.WindowStart != current
-                ? current
-                : b.Spawn <= now ? b.Spawn : current;
-            if (b.WindowStart != observed)
+            // 구간이 끝나면 알림 표시를 풀고 다음 구간 시작으로 넘깁니다.
+            if (b.Spawn.AddMinutes(b.WindowMinutes) <= now)
             {
-                b.WindowStart = observed;
+                b.Spawn = Next(b.Days, b.Hour, b.Minute, now);
+                b.Notified = false;
                 changed = true;
             }
-            // Returns here while the earliest window start has already passed or no start has been
-            // recorded. The code below runs only while Spawn lies more than one window length
-            // ahead.
-            if (b.WindowStart == default(DateTime) || earliest <= now) return changed;
-            b.Notified = true;
-            b.NotifyLate = true;
-            // WindowStart is reset to MinValue unless SpawnTime2 holds that exact marker text and
-            // the recorded start is still in the future.
-            if (b.SpawnTime2 != "그 후 숨김" || b.WindowStart < now) b.WindowStart = DateTime.MinValue;
-            late = true;
-            return true;
+            return changed;
         }
+        // 1회 보스는 한 번 알린 뒤 알림 완료로 남습니다.
+        if (b.Notified) return changed;
         // 보스별 Before은 팝업 표시 분리용이며 출현 시각보다 먼저 울리지 않게 합니다.
         DateTime due = b.Spawn;
         // The Before lead time is applied only to entries at exactly 23:40. Every other fixed-time
@@ -162,14 +149,20 @@ public static class Schedule
             // LastSpawn records the due time, not the moment the check ran. The now < shown case
             // cannot hold here because shown <= now was just tested.
             b.LastSpawn = now < shown ? shown : due;
-            // Searching from 30 seconds ahead skips the occurrence that just fired, so the same
-            // minute cannot fire twice.
-            DateTime next = Next(b.Days, b.Hour, b.Minute, now.AddSeconds(30)).AddMinutes(b.Hour == 23 && b.Minute == 40 ? -b.Before : 0);
-            b.Spawn = next;
-            b.Notified = false;
+            // Searching from 30 seconds past the later of now and Spawn skips the occurrence that
+            // just fired, also when it fired Before minutes ahead of Spawn (23:40).
+            DateTime next = Next(b.Days, b.Hour, b.Minute, (b.Spawn > now ? b.Spawn : now).AddSeconds(30));
+            if (b.Days != 0) b.Spawn = next;
+            b.Notified = b.Days == 0;
             b.NotifyLate = true;
             late = true;
             return true;
+        }
+        // 두 시간 넘게 지난 출현은 알리지 않고 다음 출현으로 넘깁니다.
+        if (b.Days != 0 && due <= now && !ShouldRun(b, now, due))
+        {
+            b.Spawn = Next(b.Days, b.Hour, b.Minute, now);
+            changed = true;
         }
         return changed;
     }
@@ -200,9 +193,9 @@ public static class Schedule
             int bit = day.DayOfWeek == DayOfWeek.Sunday ? 64 : 1 << ((int)day.DayOfWeek - 1);
             if ((mask & bit) == 0) continue;
             DateTime at = day.AddHours(hour).AddMinutes(minute);
-            // A candidate must lie more than one second after now, so passing a spawn time minus
-            // one second can return that spawn time itself.
-            if (at > now.AddSeconds(1)) return at;
+            // A candidate must lie after now, so passing a spawn time minus one second returns
+            // that spawn time itself.
+            if (at > now) return at;
         }
         // This is reached only when the mask has no weekday bit, as with the one-time mask 0. It
         // yields tomorrow at the same time.
