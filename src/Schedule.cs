@@ -151,8 +151,7 @@ public static class Schedule
             b.LastSpawn = now < shown ? shown : due;
             // Searching from 30 seconds past the later of now and Spawn skips the occurrence that
             // just fired, also when it fired Before minutes ahead of Spawn (23:40).
-            DateTime next = Next(b.Days, b.Hour, b.Minute, (b.Spawn > now ? b.Spawn : now).AddSeconds(30));
-            if (b.Days != 0) b.Spawn = next;
+            if (b.Days != 0) b.Spawn = Next(b.Days, b.Hour, b.Minute, (b.Spawn > now ? b.Spawn : now).AddSeconds(30));
             b.Notified = b.Days == 0;
             b.NotifyLate = true;
             late = true;
