@@ -239,8 +239,9 @@ public class BossTimer : Form
         timer.Interval = 1000; timer.Tick += (s, e) => TickTimers(); timer.Start();
         FormClosing += (s, e) =>
         {
-            // Closing without quitting only hides the form. The timer keeps running from the tray.
-            if (!quitting) { e.Cancel = true; Hide(); tray.ShowBalloonTip(2500, "보스 타이머", "알림 영역에서 실행 중입니다. 아이콘을 두 번 클릭하면 열립니다.", ToolTipIcon.Info); return; }
+            // Closing without quitting only hides the form, except at Windows logoff or shutdown.
+            // The timer keeps running from the tray.
+            if (!quitting && e.CloseReason != CloseReason.WindowsShutDown) { e.Cancel = true; Hide(); tray.ShowBalloonTip(2500, "보스 타이머", "알림 영역에서 실행 중입니다. 아이콘을 두 번 클릭하면 열립니다.", ToolTipIcon.Info); return; }
             timer.Stop();
             shineTimer.Stop();
             shineTimer.Dispose();

@@ -85,9 +85,9 @@ public class ThemeCheckBox : CheckBox
         using (GraphicsPath p = RaisedButton.Round(r, 8))
         using (LinearGradientBrush b = new LinearGradientBrush(r, Color.FromArgb(14, 23, 31), Color.FromArgb(70, 85, 100), 33f))
         using (Pen outer = new Pen(Color.FromArgb(255, 207, 122), 1.5f)) { g.FillPath(b, p); g.DrawPath(outer, p); }
-        // The ring is drawn the same way whether Checked is true or false, so the painted control
-        // does not show the current state.
+        // A dot inside the ring shows that Checked is true.
         using (Pen inner = new Pen(Color.FromArgb(255, 206, 122), 2.2f)) g.DrawEllipse(inner, 6, 10, 8, 8);
+        if (Checked) using (SolidBrush dot = new SolidBrush(Color.FromArgb(255, 206, 122))) g.FillEllipse(dot, 8, 12, 4, 4);
         TextRenderer.DrawText(g, Text, Font, new Rectangle(37, 0, Width - 37, Height), ForeColor,
             TextFormatFlags.LeftAndRightPadding | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine);
     }

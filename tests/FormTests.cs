@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization.Json;
 using System.Windows.Forms;
 using Xunit;
@@ -58,6 +60,32 @@ public class FormTests : IDisposable
         Assert.False(form.Controls.OfType<ThemeCheckBox>().Single().Checked);
         Assert.Contains(form.Controls.OfType<Label>(), l => l.Text == "현재 알림음: " + BuiltInSounds.Name("bell"));
         Quit(form);
+    }
+
+    [Fact]
+    public void SoundToggleShowsItsState()
+    {
+        BossTimer form = Open();
+        ThemeCheckBox sound = form.Controls.OfType<ThemeCheckBox>().Single();
+        Color[] ring = new Color[2];
+        for (int i = 0; i < 2; i++)
+        {
+            sound.Checked = i == 0;
+            using (Bitmap shot = new Bitmap(sound.Width, sound.Height)) { sound.DrawToBitmap(shot, new Rectangle(Point.Empty, shot.Size)); ring[i] = shot.GetPixel(10, 14); }
+        }
+        Assert.NotEqual(ring[0], ring[1]);
+        Quit(form);
+    }
+
+    [Fact]
+    public void WindowsShutdownClosesAndSaves()
+    {
+        BossTimer form = Open();
+        FormClosingEventArgs closing = new FormClosingEventArgs(CloseReason.WindowsShutDown, false);
+        typeof(Form).GetMethod("OnFormClosing", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { closing });
+        Assert.False(closing.Cancel);
+        Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(file), "sound-settings.json")));
+        form.Dispose();
     }
 
     [Fact]
