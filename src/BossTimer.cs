@@ -257,7 +257,7 @@ public class BossTimer : Form
         Graphics g = e.Graphics; g.SmoothingMode = SmoothingMode.AntiAlias; g.Clear(Color.FromArgb(8, 12, 18));
         // The shift by NavWidth moves the painting into content coordinates, so card rectangles
         // stored before the Left += NavWidth shift line up with the moved controls.
-        g.TranslateTransform(184, 0);
+        g.TranslateTransform(NavWidth, 0);
         if (fixedBanner != null && fixedBannerBounds.Width > 0)
         {
             g.InterpolationMode = InterpolationMode.HighQualityBicubic;
