@@ -157,8 +157,8 @@ public class BossTimer : Form
         AddLabel("출현 시간 · 직접 입력 / 목록 선택", 26, 176);
         hour.SetBounds(26, 203, 90, 30);
         minute.SetBounds(150, 203, 90, 30);
-        for (int H = 0; H < 24; H++) hour.Items.Add(H.ToString("00"));
-        for (int M = 0; M < 60; M++) minute.Items.Add(M.ToString("00"));
+        for (int h = 0; h < 24; h++) hour.Items.Add(h.ToString("00"));
+        for (int m = 0; m < 60; m++) minute.Items.Add(m.ToString("00"));
         hour.Text = DateTime.Now.Hour.ToString("00");
         minute.Text = DateTime.Now.Minute.ToString("00");
         Controls.Add(hour); Controls.Add(minute); AddLabel("시", 120, 206); AddLabel("분", 245, 206);
@@ -174,7 +174,7 @@ public class BossTimer : Form
         sound.CheckedChanged += (s, e) => { if (!loadingSettings) SaveSettings(); }; AddLabel("몇 분 전 알림 (0 = 정각)", 500, 104);
         // The list offers 0 to 60, while typed input may go up to 1439, the same limit Register
         // checks.
-        before.SetBounds(500, 130, 180, 30); before.Maximum = 1439; for (int M = 0; M <= 60; M++) before.Items.Add(M.ToString());
+        before.SetBounds(500, 130, 180, 30); before.Maximum = 1439; for (int m = 0; m <= 60; m++) before.Items.Add(m.ToString());
         before.Value = 5; Controls.Add(before);
         sound.BackColor = Color.Transparent; sound.ForeColor = Color.FromArgb(212, 225, 242); sound.Text = "알림 소리"; sound.Checked = true; sound.SetBounds(500, 203, 120, 30);
         Controls.Add(sound);
