@@ -586,10 +586,10 @@ public class BossTimer : Form
             DateTime old = boss.Spawn;
             // The out variable is declared inline, which needs a C# 7 compiler even when targeting
             // .NET Framework 4.5.
-            changed |= Schedule.Step(boss, now, out bool late);
+            changed |= Schedule.Step(boss, now, out bool notify);
             // old is read before Step runs, so the alert shows the spawn time that fired, not the
             // newly advanced one.
-            if (late) alerts.Add(boss.Name + " · " + old.ToString("MM-dd HH:mm") + (boss.WindowMinutes > 0 ? " 랜덤 출현 구간 시작 (23~24시, 제보상 대체로 23:40 이내)" : ""));
+            if (notify) alerts.Add(boss.Name + " · " + old.ToString("MM-dd HH:mm") + (boss.WindowMinutes > 0 ? " 랜덤 출현 구간 시작 (23~24시, 제보상 대체로 23:40 이내)" : ""));
         }
         if (changed) Save();
         // Alerts from one tick are merged into a single balloon showing at most four lines. For

@@ -60,18 +60,18 @@ public static class Schedule
     }
 
     /// <summary>고정 출현 구간 시작만 알림. 12시간 미만 저장분은 출현 시각에 자동 갱신합니다.</summary>
-    public static bool Step(Boss b, DateTime now, out bool late)
+    public static bool Step(Boss b, DateTime now, out bool notify)
     {
         bool first;
         // Runs the full step with startup false, so the first-registration branch that fills an
         // empty Spawn never runs from here.
-        return Step(b, now, out late, false, out first);
+        return Step(b, now, out notify, false, out first);
     }
 
     /// <summary>앱 시작 시 이미 지난 출현 구간에 한 번만 보정 알림을 보낼 수 있습니다.</summary>
-    public static bool Step(Boss b, DateTime now, out bool late, bool startup, out bool first)
+    public static bool Step(Boss b, DateTime now, out bool notify, bool startup, out bool first)
     {
-        late = false;
+        notify = false;
         first = false;
         bool changed = false;
         if (b.WindowMinutes > 0)
@@ -107,7 +107,7 @@ public static class Schedule
                 b.Notified = true;
                 b.WindowStart = current;
                 changed = true;
-                late = true;
+                notify = true;
                 return true;
             }
             // 통상 종료 뒤에 바꿔 켠 경우 한 번만 늦은 알림을 보냅니다.
@@ -116,7 +116,7 @@ public static class Schedule
                 b.WindowStart = b.Spawn;
                 b.NotifyLate = true;
                 changed = true;
-                late = true;
+                notify = true;
             }
             // 구간이 끝나면 알림 표시를 풀고 다음 구간 시작으로 넘깁니다.
             if (b.Spawn.AddMinutes(b.WindowMinutes) <= now)
@@ -154,7 +154,7 @@ public static class Schedule
             if (b.Days != 0) b.Spawn = Next(b.Days, b.Hour, b.Minute, (b.Spawn > now ? b.Spawn : now).AddSeconds(30));
             b.Notified = b.Days == 0;
             b.NotifyLate = true;
-            late = true;
+            notify = true;
             return true;
         }
         // 두 시간 넘게 지난 출현은 알리지 않고 다음 출현으로 넘깁니다.

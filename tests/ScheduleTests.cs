@@ -19,9 +19,9 @@ public class ScheduleTests
         List<DateTime> fired = new List<DateTime>();
         for (DateTime now = from; now < from + span; now = now.AddSeconds(10))
         {
-            bool late;
-            Schedule.Step(b, now, out late);
-            if (late) fired.Add(now);
+            bool notify;
+            Schedule.Step(b, now, out notify);
+            if (notify) fired.Add(now);
         }
         return fired;
     }
