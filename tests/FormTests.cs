@@ -67,13 +67,13 @@ public class FormTests : IDisposable
     {
         BossTimer form = Open();
         ThemeCheckBox sound = form.Controls.OfType<ThemeCheckBox>().Single();
-        Color[] ring = new Color[2];
+        Color[] dot = new Color[2];
         for (int i = 0; i < 2; i++)
         {
             sound.Checked = i == 0;
-            using (Bitmap shot = new Bitmap(sound.Width, sound.Height)) { sound.DrawToBitmap(shot, new Rectangle(Point.Empty, shot.Size)); ring[i] = shot.GetPixel(10, 14); }
+            using (Bitmap shot = new Bitmap(sound.Width, sound.Height)) { sound.DrawToBitmap(shot, new Rectangle(Point.Empty, shot.Size)); dot[i] = shot.GetPixel(10, 14); }
         }
-        Assert.NotEqual(ring[0], ring[1]);
+        Assert.NotEqual(dot[0], dot[1]);
         Quit(form);
     }
 
